@@ -1,0 +1,80 @@
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+
+public class Clock : Basic
+{
+
+    public AudioClip delete;
+    AudioSource audiosource;
+
+    /// <summary>
+    /// Money gets and sets this time value, which starts at 2.
+    /// </summary>
+    private int time = 2;
+    public int Money { get { return time; } set { time = value; } }
+
+    public void reset()
+    {
+        move_function = move_None;
+        Color co = GetComponent<SpriteRenderer>().color;
+        co.a = 1f;
+        GetComponent<SpriteRenderer>().color = co;
+    }
+
+    void Start()
+    {
+        init();
+
+        audiosource = gameObject.AddComponent<AudioSource>();
+        audiosource.playOnAwake = false;
+        audiosource.loop = false;
+    }
+
+    public void eatClock()
+    {
+        if (!gameObject.activeInHierarchy)
+        {
+            return;
+        }
+
+        move_function = move_Up_Fadeout;
+        if (SoundManager.current.isSound)
+        {
+            audiosource.clip = delete;
+            audiosource.Play();
+        }
+
+        // The clock passes -2 to AddCurrTime, the same call a wrong tap makes at difficulty 3 and
+        // 4.
+        GameManager.current.AddCurrTime(-2);
+
+        // The coroutine can only start while the clock is enabled; otherwise the clock is not
+        // pooled here.
+        if (isActiveAndEnabled)
+        {
+            StartCoroutine(deleteClock());
+        }
+    }
+
+    public IEnumerator deleteClock()
+    {
+        yield return new WaitForSeconds(2f);
+        deleteComplite();
+    }
+
+    public void deleteComplite()
+    {
+        move_function = move_None;
+
+        Color co = GetComponent<SpriteRenderer>().color;
+        co.a = 1f;
+        GetComponent<SpriteRenderer>().color = co;
+
+        // The clock is detached from the board before pooling so later board moves do not carry
+        // it.
+        transform.SetParent(null);
+
+        ObjectPool.current.PoolObject(gameObject);
+    }
+}
