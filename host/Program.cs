@@ -1,7 +1,8 @@
 // The start: plays the Unity player's part. It writes the game mode as the start menu would, loads
 // MainScene, runs its frames and takes one command a line from standard input, printing what the
 // screen shows after each: every open panel with its texts, and the types of the lead's step and
-// the next five (the same type: go forward; another: turn).
+// the next five (the same type: go forward; another: turn), each with
+// the pickup that lies on it.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -88,6 +89,9 @@ static string Tiles()
     LinkedListNode<GameObject> node = characters.Count > 0 ? ((GameObject)characters[0]).GetComponent<Character>().Node : null;
     string tiles = string.Empty;
     for (int i = 0; i < 6 && node != null; i++, node = node.Next)
-        tiles += " " + node.Value.GetComponent<Box>().Type;
+    {
+        GameObject pickup = node.Value.GetComponent<Box>().Gem;
+        tiles += " " + node.Value.GetComponent<Box>().Type + (pickup == null ? string.Empty : "+" + pickup.name);
+    }
     return tiles;
 }

@@ -35,6 +35,7 @@ public class Exit : MonoBehaviour {
 
     public void button_Start()
     {
+        GameManager.current.isPause = false;
         if (exitui != null)
         {
             exitui.SetActive(false);
