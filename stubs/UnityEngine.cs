@@ -494,6 +494,9 @@ namespace UnityEngine
             {
                 WaitForSeconds w = r.body.Current as WaitForSeconds;
                 r.wake = frame + (w == null ? 1 : Math.Max(1, (int)Math.Ceiling(w.seconds / 0.02f - 0.001f)));
+                // Waits that end in the same frame resume in the order they were asked for.
+                routines.Remove(r);
+                routines.Add(r);
             }
             else
             {
