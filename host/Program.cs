@@ -43,7 +43,9 @@ while (Engine.stopped == null && (line = Console.ReadLine()) != null)
         Console.WriteLine((e.InnerException ?? e).Message);
         continue;
     }
-    if (Engine.Frames(1))
+    GameManager before = GameManager.current;
+    // A scene loaded at the end of the frame shows after its first frame.
+    if (Engine.Frames(1) && (GameManager.current == before || Engine.Frames(1)))
         Show();
 }
 if (Engine.stopped != null)

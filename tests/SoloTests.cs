@@ -37,13 +37,13 @@ public class SoloTests
     public void RightChoicesByKeysAndTouchesScoreGrowTrackAndMoveLead()
     {
         GameManager gm = Run();
-        int turns = 0;
+        int[] turns = new int[2];
         for (int i = 0; i < 30; i++)
         {
             GameObject last = Play.Tiles.Last.Value;
             GameObject next = Play.Lead.Node.Next.Value;
             KeyCode key = Play.Right;
-            turns += key == KeyCode.LeftArrow ? 1 : 0;
+            turns[i % 2] += key == KeyCode.LeftArrow ? 1 : 0;
             if (i % 2 == 0)
                 Play.Key(key);
             else
@@ -55,7 +55,8 @@ public class SoloTests
             Assert.Same(next, Play.Lead.Node.Value);
             Assert.NotSame(last, Play.Tiles.Last.Value);
         }
-        Assert.InRange(turns, 1, 29);
+        // Turns by keys and by touches on the left half, and steps forward among them.
+        Assert.True(turns[0] > 0 && turns[1] > 0 && turns[0] + turns[1] < 30);
     }
 
     [Fact]
