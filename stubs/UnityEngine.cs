@@ -160,7 +160,6 @@ namespace UnityEngine
         public static Vector3 operator +(Vector3 a, Vector3 b) => new Vector3(a.x + b.x, a.y + b.y, a.z + b.z);
         public static Vector3 operator -(Vector3 a, Vector3 b) => new Vector3(a.x - b.x, a.y - b.y, a.z - b.z);
         public static Vector3 operator -(Vector3 a) => new Vector3(-a.x, -a.y, -a.z);
-        public override string ToString() => string.Format(CultureInfo.InvariantCulture, "({0:0.0}, {1:0.0}, {2:0.0})", x, y, z);
     }
 
     public struct Color
@@ -193,7 +192,7 @@ namespace UnityEngine
     {
         static System.Random random = new System.Random();
         public static void InitState(int seed) { random = new System.Random(seed); }
-        public static int Range(int min, int max) => max <= min ? min : random.Next(min, max);
+        public static int Range(int min, int max) => random.Next(min, max);
     }
 
     public static class Time
@@ -202,7 +201,7 @@ namespace UnityEngine
         public static float deltaTime { get; internal set; }
     }
 
-    public enum ScreenOrientation { Portrait, LandscapeLeft }
+    public enum ScreenOrientation { Portrait }
 
     public static class Screen
     {
@@ -239,8 +238,7 @@ namespace UnityEngine
 
     public class Texture2D : Object
     {
-        public readonly int width, height;
-        public Texture2D(int width, int height) { this.width = width; this.height = height; }
+        public Texture2D(int width, int height) { }
     }
 
     public class Sprite : Object
@@ -292,7 +290,7 @@ namespace UnityEngine
         public static string path { get { return file; } set { file = value; prefs = null; } }
 
         static Dictionary<string, string> Prefs => prefs ??= File.Exists(file)
-            ? File.ReadAllLines(file).Select(l => l.Split('\t', 2)).Where(p => p.Length == 2).ToDictionary(p => p[0], p => p[1])
+            ? File.ReadAllLines(file).Select(l => l.Split('\t', 2)).ToDictionary(p => p[0], p => p[1])
             : new Dictionary<string, string>();
 
         public static string GetString(string key) => Prefs.TryGetValue(key, out string v) ? v : string.Empty;
@@ -326,7 +324,7 @@ namespace UnityEngine
     }
 
     public enum KeyCode { Escape, RightArrow, LeftArrow }
-    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+    public enum TouchPhase { Began }
 
     public struct Touch
     {
