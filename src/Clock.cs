@@ -45,9 +45,8 @@ public class Clock : Basic
             audiosource.Play();
         }
 
-        // The clock passes -2 to AddCurrTime, the same call a wrong tap makes at difficulty 3 and
-        // 4.
-        GameManager.current.AddCurrTime(-2);
+        // The clock gives its time back as bonus seconds.
+        GameManager.current.AddCurrTime(time);
 
         // The coroutine can only start while the clock is enabled; otherwise the clock is not
         // pooled here.

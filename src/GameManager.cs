@@ -606,13 +606,13 @@ public class GameManager : MonoBehaviour
                 {
                     t_time = 0.3f;
                 }
-                else if(SkillzDifficulty > 5)
-                {
+            }
+            else if(SkillzDifficulty > 5)
+            {
 					if (t_time > 1)
 					{
 						t_time = 0.5f;
 					}
-				}
             }
         }
         // A floor of 0.13 s, so the 0.11 and 0.115 steps above never take effect.
@@ -647,14 +647,14 @@ public class GameManager : MonoBehaviour
             return;
 
         // Rewinds elapsed time by the gem bonus; if that would reach zero or below, elapsed time
-        // is set to 1 second instead.
+        // is cleared instead.
         if (curr_Time - t_curr_time > 0)
         {
             curr_Time -= t_curr_time;
         }
         else
         {
-            curr_Time = 1;
+            curr_Time = 0;
         }
         gameui.GetComponent<Game>().decreasetime(t_curr_time);
     }

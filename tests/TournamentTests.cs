@@ -124,7 +124,7 @@ public class TournamentTests
     }
 
     [Fact]
-    public void TimeBonusPastElapsedTimeLeavesOneSecondAndIsIgnoredBeforeStart()
+    public void TimeBonusPastElapsedTimeClearsItAndIsIgnoredBeforeStart()
     {
         Play.Start("Skillz");
         GameManager gm = GameManager.current;
@@ -134,7 +134,7 @@ public class TournamentTests
         gm.ReadyToStart();
         Play.Wait(1.5f);
         gm.AddCurrTime(2);
-        Assert.Equal(1f, (float)Play.Field(gm, "curr_Time"));
+        Assert.Equal(0f, (float)Play.Field(gm, "curr_Time"));
     }
 
     [Fact]
