@@ -87,9 +87,7 @@ public class Basic : MonoBehaviour {
         float deltatime = Time.deltaTime * 10f;
         float x = Mathf.Abs(dest.x - localPosition.x);
         float y = Mathf.Abs(dest.y - localPosition.y);
-        float nextx = Mathf.Abs(deltatime * x);
-        float dist_dest_x = Mathf.Abs(dest.x - localPosition.x);
-        if (nextx >= dist_dest_x) {
+        if (Mathf.Abs(deltatime * x) >= Mathf.Abs(dest.x - localPosition.x)) {
             localPosition.x = dest.x;
         }
         else {
@@ -108,7 +106,6 @@ public class Basic : MonoBehaviour {
             else
                 localPosition.y = localPosition.y - deltatime * y;
         }
-        Color objColor = GetComponent<SpriteRenderer>().color;
         transform.localPosition = localPosition;
     }
     public void move_Dest_Fadein() {
@@ -116,9 +113,7 @@ public class Basic : MonoBehaviour {
         float deltatime = Time.deltaTime * 10f;
         float x = Mathf.Abs(dest.x - localPosition.x);
         float y = Mathf.Abs(dest.y - localPosition.y);
-        float nextx = Mathf.Abs(deltatime * x);
-        float dist_dest_x = Mathf.Abs(dest.x - localPosition.x);
-        if (nextx >= dist_dest_x) {
+        if (Mathf.Abs(deltatime * x) >= Mathf.Abs(dest.x - localPosition.x)) {
             localPosition.x = dest.x;
         }
         else {

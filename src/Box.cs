@@ -63,8 +63,6 @@ public class Box : Basic {
     /// The box falls and fades for two seconds, then is restored and pooled.
     /// </summary>
     public void dropBox() {
-        Vector3 temp = transform.localPosition;
-        temp.y -= 2;
         move_function = move_Down_Fadeout;
         StartCoroutine(deleteBox());
     }

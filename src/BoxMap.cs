@@ -882,7 +882,6 @@ public class BoxMap : MonoBehaviour
                     new_pos.x += width_30;
                     new_pos.y -= height_30;
                     character_script.Move(new_pos);
-                    character_sprite.sortingOrder = character_sprite.sortingOrder;
                     sortordering = character_sprite.sortingOrder;
                     break;
             }

@@ -461,11 +461,11 @@ public class GameManager : MonoBehaviour
     {
         // An empty save splits to one empty entry, which is replaced by the default character
         // below.
-        string[] user_char_cnt = PlayerPrefs.GetString("user_characterlist").Split(','); ;
+        string[] user_char_cnt = PlayerPrefs.GetString("user_characterlist").Split(',');
         user_characterlist = new ArrayList();
         for (int i = 0; i < user_char_cnt.Length; i++)
         {
-            user_characterlist.Add(user_char_cnt[i].ToString());
+            user_characterlist.Add(user_char_cnt[i]);
         }
         if (user_characterlist[0].Equals(string.Empty))
         {
@@ -522,7 +522,7 @@ public class GameManager : MonoBehaviour
         curr_Time = curr_Time + Time.deltaTime;
         // alpha goes from 1 toward 0 and below as time passes; e.g. CookingTime 60 and 15 s
         // elapsed gives 0.75, so GameTime is 75.
-        float alpha = ((float)CookingTime - curr_Time) / (float)CookingTime;
+        float alpha = (CookingTime - curr_Time) / CookingTime;
         game_time = alpha * 100;
         // Seconds between box removals; the higher the score, the shorter the gap, e.g. 3 s up to
         // 10 points and 0.5 s from 101 to 130.

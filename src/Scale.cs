@@ -50,9 +50,7 @@ public class Scale : MonoBehaviour {
 		float x = Mathf.Abs (dest.x - scale.x);
 		float y = Mathf.Abs (dest.y - scale.y);
 
-		float nextx = Mathf.Abs (deltatime*x);
-		float dist_dest_x = Mathf.Abs (dest.x - scale.x);
-		if(nextx >= dist_dest_x){
+		if (Mathf.Abs(deltatime * x) >= Mathf.Abs(dest.x - scale.x)) {
 			scale.x = dest.x;
 		}
 		else{
