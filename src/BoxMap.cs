@@ -49,7 +49,7 @@ public class BoxMap : MonoBehaviour
 
     void Start()
     {
-        dictionary_object = ObjectPool.current.dictionary_objectis;
+        dictionary_object = ObjectPool.current.dictionary_objects;
     }
 
     IEnumerator relayCharacter()
@@ -63,8 +63,8 @@ public class BoxMap : MonoBehaviour
             makeAllCharacter(character_name);
         }
         GameObject first_character = characterlist[0] as GameObject;
-        Character first_character_sprite = first_character.GetComponent<Character>();
-        first_character_sprite.move_function = first_character_sprite.move_Dest_Fadein;
+        Character first_character_script = first_character.GetComponent<Character>();
+        first_character_script.move_function = first_character_script.move_Dest_Fadein;
         isWait = false;
         GameManager.current.gameui.GetComponent<Game>().showMessage(Lang.current.Strings["go"]);
     }
@@ -109,35 +109,35 @@ public class BoxMap : MonoBehaviour
         // Each axis closes the same fraction of its remaining gap per frame, which gives an
         // ease-out. At 60 fps a 120-unit gap shrinks by about 2 units in the first frame.
         float move_speed = Time.deltaTime;
-        float move_x_dir = Mathf.Abs(dest.x - pos.x);
-        float move_y_dir = Mathf.Abs(dest.y - pos.y);
+        float move_x_dist = Mathf.Abs(dest.x - pos.x);
+        float move_y_dist = Mathf.Abs(dest.y - pos.y);
 
         // This snaps to the destination once the step would overshoot, which only happens when
         // deltaTime is 1 or more.
-        if (Mathf.Abs(move_speed * move_x_dir) >= Mathf.Abs(dest.x - pos.x))
+        if (Mathf.Abs(move_speed * move_x_dist) >= Mathf.Abs(dest.x - pos.x))
         {
             pos.x = dest.x;
         }
         else if (pos.x < dest.x)
         {
-            pos.x += move_speed * move_x_dir;
+            pos.x += move_speed * move_x_dist;
         }
         else
         {
-            pos.x -= move_speed * move_x_dir;
+            pos.x -= move_speed * move_x_dist;
         }
 
-        if (Mathf.Abs(move_speed * move_y_dir) >= Mathf.Abs(dest.y - pos.y))
+        if (Mathf.Abs(move_speed * move_y_dist) >= Mathf.Abs(dest.y - pos.y))
         {
             pos.y = dest.y;
         }
         else if (pos.y < dest.y)
         {
-            pos.y += move_speed * move_y_dir;
+            pos.y += move_speed * move_y_dist;
         }
         else
         {
-            pos.y -= move_speed * move_y_dir;
+            pos.y -= move_speed * move_y_dist;
         }
 
         // 보드판 이동 처리
@@ -216,7 +216,7 @@ public class BoxMap : MonoBehaviour
     public void makeBox(float tile_width, float tile_height, int type)
     {
         // 일반적인 T_Box 타입 설정
-        GameObject prefab = ObjectPool.current.dictionary_objectis["Box"];
+        GameObject prefab = ObjectPool.current.dictionary_objects["Box"];
         GameObject box = ObjectPool.current.GetObject(prefab);
         GameObject old = null;
 
@@ -319,13 +319,13 @@ public class BoxMap : MonoBehaviour
 
         GameObject object_character = null;
         // An unknown character name falls back to the "Penguin" prefab.
-        if(ObjectPool.current.dictionary_objectis.ContainsKey(character_name))
+        if(ObjectPool.current.dictionary_objects.ContainsKey(character_name))
         {
-            object_character = ObjectPool.current.dictionary_objectis[character_name];
+            object_character = ObjectPool.current.dictionary_objects[character_name];
         }
         else
         {
-            object_character = ObjectPool.current.dictionary_objectis["Penguin"];
+            object_character = ObjectPool.current.dictionary_objects["Penguin"];
         }
 
         GameObject character = ObjectPool.current.GetObject(object_character);
@@ -381,13 +381,13 @@ public class BoxMap : MonoBehaviour
         }
 
         GameObject object_gem = null;
-        if(ObjectPool.current.dictionary_objectis.ContainsKey(gem_name))
+        if(ObjectPool.current.dictionary_objects.ContainsKey(gem_name))
         {
-            object_gem = ObjectPool.current.dictionary_objectis[gem_name];
+            object_gem = ObjectPool.current.dictionary_objects[gem_name];
         }
         else
         {
-            object_gem = ObjectPool.current.dictionary_objectis["Gem"];
+            object_gem = ObjectPool.current.dictionary_objects["Gem"];
         }
 
 
@@ -417,13 +417,13 @@ public class BoxMap : MonoBehaviour
         }
 
         GameObject object_gem = null;
-        if (ObjectPool.current.dictionary_objectis.ContainsKey(gem_name))
+        if (ObjectPool.current.dictionary_objects.ContainsKey(gem_name))
         {
-            object_gem = ObjectPool.current.dictionary_objectis[gem_name];
+            object_gem = ObjectPool.current.dictionary_objects[gem_name];
         }
         else
         {
-            object_gem = ObjectPool.current.dictionary_objectis["Trophy"];
+            object_gem = ObjectPool.current.dictionary_objects["Trophy"];
         }
 
         GameObject gem = ObjectPool.current.GetObject(object_gem);

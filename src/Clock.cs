@@ -9,10 +9,10 @@ public class Clock : Basic
     AudioSource audiosource;
 
     /// <summary>
-    /// Money gets and sets this time value, which starts at 2.
+    /// The bonus seconds the clock gives, 2 at first.
     /// </summary>
     private int time = 2;
-    public int Money { get { return time; } set { time = value; } }
+    public int Time { get { return time; } set { time = value; } }
 
     public void reset()
     {

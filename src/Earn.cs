@@ -26,7 +26,7 @@ public class Earn : MonoBehaviour {
     {
         Debug.Log("enableUI");
         // The selected character's name must be a pool prefab name, or the lookup throws.
-        GameObject t_character = ObjectPool.current.dictionary_objectis[GameManager.current.SelectCharacter];
+        GameObject t_character = ObjectPool.current.dictionary_objects[GameManager.current.SelectCharacter];
         image_select_character.GetComponent<Image>().sprite = t_character.GetComponent<Character>().msprit[2];
         text_earn_text.text = Lang.current.Strings["earngem"];
         text_end.text = Lang.current.Strings["earnexit"];

@@ -100,10 +100,10 @@ public class Game : MonoBehaviour
         panal_warning.SetActive(false);
     }
 
-    public void decreasetime(float a)
+    public void decreasetime(float seconds)
     {
         // Shows a gain like "5" plus the localized seconds suffix for half a second.
-        text_time.text = a.ToString() + Lang.current.Strings["second"];
+        text_time.text = seconds.ToString() + Lang.current.Strings["second"];
         StartCoroutine(decreasetimeEnd(0.5f));
 
     }

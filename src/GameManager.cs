@@ -461,11 +461,11 @@ public class GameManager : MonoBehaviour
     {
         // An empty save splits to one empty entry, which is replaced by the default character
         // below.
-        string[] user_char_cnt = PlayerPrefs.GetString("user_characterlist").Split(',');
+        string[] user_char_names = PlayerPrefs.GetString("user_characterlist").Split(',');
         user_characterlist = new ArrayList();
-        for (int i = 0; i < user_char_cnt.Length; i++)
+        for (int i = 0; i < user_char_names.Length; i++)
         {
-            user_characterlist.Add(user_char_cnt[i]);
+            user_characterlist.Add(user_char_names[i]);
         }
         if (user_characterlist[0].Equals(string.Empty))
         {
@@ -484,25 +484,25 @@ public class GameManager : MonoBehaviour
     /*사용자 데이터 저장 콜백 함수*/
     public void Save()
     {
-        string user_char_cnt = string.Empty;
+        string user_char_names = string.Empty;
         // i is always less than Length here, so every name gets a trailing comma; Load then reads
         // one empty last entry and keeps it in the list.
         for (int i = 0; i < user_characterlist.ToArray().Length; i++)
         {
-            var char_cnt = user_characterlist.ToArray()[i].ToString();
-            if (char_cnt != string.Empty)
+            var char_name = user_characterlist.ToArray()[i].ToString();
+            if (char_name != string.Empty)
             {
                 if (i < user_characterlist.ToArray().Length)
                 {
-                    user_char_cnt += char_cnt + ",";
+                    user_char_names += char_name + ",";
                 }
                 else
                 {
-                    user_char_cnt += (char_cnt);
+                    user_char_names += (char_name);
                 }
             }
         }
-        PlayerPrefs.SetString("user_characterlist", user_char_cnt);
+        PlayerPrefs.SetString("user_characterlist", user_char_names);
         PlayerPrefs.SetString("selectcharacter", select_character);
         PlayerPrefs.SetInt("bestpoint", bestpoint);
         PlayerPrefs.SetInt("gemcount", gemcount);

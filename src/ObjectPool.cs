@@ -11,7 +11,7 @@ public class ObjectPool : MonoBehaviour {
     public static ObjectPool current;
     public GameObject[] prefabs;
     public List<GameObject>[] pooledObjects;
-    public Dictionary<string, GameObject> dictionary_objectis;
+    public Dictionary<string, GameObject> dictionary_objects;
     public int[] amountToBuffer;
     public int defaultBufferAmount = 5;
     public bool canGrow = true;
@@ -33,7 +33,7 @@ public class ObjectPool : MonoBehaviour {
         /*객체에 대한 경우*/
         containerObject = new GameObject("ObjectPool");
         pooledObjects = new List<GameObject>[prefabs.Length];
-        dictionary_objectis = new Dictionary<string, GameObject>();
+        dictionary_objects = new Dictionary<string, GameObject>();
 
         int i = 0;
         foreach (GameObject go in prefabs)
@@ -63,7 +63,7 @@ public class ObjectPool : MonoBehaviour {
             }
             // Prefabs are kept by name so other scripts can look one up, as Earn does with a
             // character name.
-            dictionary_objectis.Add(go.name, go);
+            dictionary_objects.Add(go.name, go);
             i++;
         }
     }

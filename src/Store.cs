@@ -26,7 +26,7 @@ public class Store : MonoBehaviour {
 
     public void refrashCharacter()
     {
-        GameObject t_character = ObjectPool.current.dictionary_objectis[GameManager.current.SelectCharacter];
+        GameObject t_character = ObjectPool.current.dictionary_objects[GameManager.current.SelectCharacter];
         image_select_character.GetComponent<Image>().sprite = t_character.GetComponent<Character>().msprit[2];
         text_gem.text = GameManager.current.GemCount.ToString();
     }

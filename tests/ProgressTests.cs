@@ -156,7 +156,7 @@ public class ProgressTests
     {
         Play.Start();
         ObjectPool pool = ObjectPool.current;
-        GameObject prefab = pool.dictionary_objectis["Gem"];
+        GameObject prefab = pool.dictionary_objects["Gem"];
         List<GameObject> pooled = pool.pooledObjects[System.Array.IndexOf(pool.prefabs, prefab)];
         GameObject oldest = pooled[0];
         Assert.Same(oldest, pool.GetObject(prefab));
