@@ -1,8 +1,7 @@
 // The start: plays the Unity player's part. It writes the game mode as the start menu would, loads
 // MainScene, runs its frames and takes one command a line from standard input, printing what the
 // screen shows after each: every open panel with its texts, and the types of the lead's step and
-// the next five (the same type: go forward; another: turn), each with
-// the pickup that lies on it.
+// the next five (the same type: go forward; another: turn), each with the pickup that lies on it.
 using System;
 using System.Collections;
 using System.Collections.Generic;
